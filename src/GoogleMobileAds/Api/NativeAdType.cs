@@ -1,0 +1,13 @@
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Defines the types of native in-app ads.
+    /// </summary>
+    public enum NativeAdType
+    {
+        /// <summary>
+        /// A custom native ad template.
+        /// </summary>
+        CustomTemplate
+    }
+}
