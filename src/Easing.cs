@@ -69,3 +69,17 @@ public class AnimatedColor : MonoBehaviour
         }
     }
 }
+
+public static class Easing
+{
+    public static class Exponential
+    {
+        /// <summary>
+        /// Exponential ease-out: fast at first, reaching 1 at k = 1 and staying there.
+        /// </summary>
+        public static float easeOut(float k)
+        {
+            return k >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * k);
+        }
+    }
+}

@@ -41,6 +41,11 @@ public static class StringFormatMethods
         return formattedNumber;
     }
 
+    public static string CommaFormatted(this int number)
+    {
+        return CommaFormatted((long)number);
+    }
+
     public static string GetFormattedStringOfGivenSeconds(int seconds)
     {
         string formatttedString = ((seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00"));

@@ -1,0 +1,154 @@
+// Stand-in for the Unity engine (UnityEngine), which can't be had here: Transform and RectTransform.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Position in the hierarchy. World position is the parent's world position plus the local one
+    /// (scale and rotation are not composed into positions); rotation is composed.
+    /// </summary>
+    public class Transform : Component
+    {
+        internal Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Vector3 position
+        {
+            get { return ReferenceEquals(parentTransform, null) ? localPosition : parentTransform.position + localPosition; }
+            set { localPosition = ReferenceEquals(parentTransform, null) ? value : value - parentTransform.position; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return ReferenceEquals(parentTransform, null) ? localRotation : parentTransform.rotation * localRotation; }
+            set { localRotation = ReferenceEquals(parentTransform, null) ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        public Transform parent
+        {
+            get { return parentTransform; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (!ReferenceEquals(t.parentTransform, null))
+                {
+                    t = t.parentTransform;
+                }
+                return t;
+            }
+        }
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        /// <summary>worldPositionStays false keeps the local values; true keeps the world position and rotation.</summary>
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 worldPosition = position;
+            Quaternion worldRotation = rotation;
+            if (!ReferenceEquals(parentTransform, null))
+            {
+                Engine.RemoveRef(parentTransform.children, this);
+            }
+            parentTransform = p;
+            if (!ReferenceEquals(parentTransform, null))
+            {
+                parentTransform.children.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                position = worldPosition;
+                rotation = worldRotation;
+            }
+            Engine.AwakeTree(gameObject);
+        }
+
+        /// <summary>A direct child by name, active or not; "a/b" walks down a path.</summary>
+        public Transform Find(string name)
+        {
+            Transform current = this;
+            foreach (string part in name.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in current.children)
+                {
+                    if (!child.destroyed && child.gameObject.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void SetAsLastSibling()
+        {
+            if (!ReferenceEquals(parentTransform, null))
+            {
+                Engine.RemoveRef(parentTransform.children, this);
+                parentTransform.children.Add(this);
+            }
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { return localPosition; }
+            set { localPosition = value; }
+        }
+    }
+}
