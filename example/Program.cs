@@ -73,10 +73,8 @@ public static class Program
                 }
                 return;
             case "tap" when isNumber:
-                Tap(number);
-                return;
             case "swipe" when isNumber:
-                Swipe(number);
+                TouchCard(number, parts[0] == "swipe");
                 return;
             case "slide" when isValue:
                 Slider slider = Newest<Slider>(c => true);
@@ -164,55 +162,34 @@ public static class Program
         return ActiveObjects().Select(g => g.GetComponent<T>()).LastOrDefault(c => c != null && match(c));
     }
 
-    private static CardVisibility Slot(int n)
+    /// <summary>
+    /// tap: clicks the local player's card slot n. swipe: presses it, moves the pointer 60 px up,
+    /// runs a frame and lets go.
+    /// </summary>
+    private static void TouchCard(int n, bool swipe)
     {
         if (GameController.Instance == null)
         {
             Console.WriteLine("no game is being played");
-            return null;
-        }
-        List<CardVisibility> hand = GameController.Instance.players[0].hand.hand;
-        if (n < 0 || n >= hand.Count)
-        {
-            Console.WriteLine("no card slot " + n);
-            return null;
-        }
-        return hand[n];
-    }
-
-    private static void Tap(int n)
-    {
-        CardVisibility slot = Slot(n);
-        if (slot == null)
-        {
             return;
         }
-        Button button = slot.GetComponent<Button>();
-        if (slot.gameObject.activeInHierarchy && button.enabled && button.interactable)
+        List<CardVisibility> hand = GameController.Instance.players[0].hand.hand;
+        CardVisibility slot = n >= 0 && n < hand.Count ? hand[n] : null;
+        Button button = slot == null ? null : slot.GetComponent<Button>();
+        if (slot == null || !slot.gameObject.activeInHierarchy || !button.enabled || !button.interactable)
+        {
+            Console.WriteLine("card " + n + " can't be " + (swipe ? "swiped" : "tapped") + " now");
+        }
+        else if (!swipe)
         {
             button.onClick.Invoke();
         }
         else
         {
-            Console.WriteLine("card " + n + " can't be tapped now");
+            slot.OnMouseDown();
+            Input.mousePosition = Input.mousePosition + Vector3.up * 60;
+            Engine.Step(0);
+            slot.OnMouseUp();
         }
-    }
-
-    private static void Swipe(int n)
-    {
-        CardVisibility slot = Slot(n);
-        if (slot == null)
-        {
-            return;
-        }
-        if (!slot.gameObject.activeInHierarchy || !slot.IsInteractable())
-        {
-            Console.WriteLine("card " + n + " can't be swiped now");
-            return;
-        }
-        slot.OnMouseDown();
-        Input.mousePosition = Input.mousePosition + Vector3.up * 60;
-        Engine.Step(0);
-        slot.OnMouseUp();
     }
 }

@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            dealerIndicators[dealerIndex2].SetActive(true);
+            dealerIndicators[dealerIndex2 % players.Count].SetActive(true);
             dealerIndex2++;
             dealerIndex2 = dealerIndex2 % players.Count;
             dealerIndex = dealerIndex2;

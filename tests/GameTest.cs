@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -34,6 +35,8 @@ public abstract class GameTest : IDisposable
         MineTo.Purchaser.instance.answersPaid = false;
         PseudoRandom.Seed = 1234;
         UnityEngine.Random.InitState(1234);
+        typeof(BidUI).GetField("lastBet", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+        typeof(GameController).GetField("dealerIndex2", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Engine.Reset();
         Scenes.Register();
     }
@@ -106,19 +109,49 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Gives a seat two pairs and a single from the game deck, as a saved hand is restored, and puts
-    /// the single's match on top of the deck; returns that card's name.
+    /// Gives a seat the named cards as a saved hand is restored (taking them back from wherever they
+    /// are first) and puts the top card on top of the deck.
     /// </summary>
-    protected static string DealPairs(int seat)
+    protected static void Give(int seat, string top, params string[] names)
     {
-        var faces = CardDeck.Instance.GetDeck().Where(c => c.face != 2).GroupBy(c => c.face)
-            .Where(g => g.Count() >= 2).Take(3).Select(g => g.ToArray()).ToArray();
-        Game.players[seat].hand.SetCardsFromJsonList(new System.Collections.Generic.List<object>
+        var wanted = names.Concat(new[] { top }).ToList();
+        var counts = Game.players.Select(p => p.hand.TotalCardsCount()).ToList();
+        foreach (var slot in Game.players.SelectMany(p => p.hand.hand).Concat(new[] { Game.live, Game.waste }))
         {
-            faces[0][0].name, faces[0][1].name, faces[1][0].name, faces[1][1].name, faces[2][0].name
-        });
-        Card top = CardDeck.Instance.GetCard(faces[2][1].name);
-        CardDeck.Instance.InsertCard(CardDeck.Instance.GetDeck().Count, top);
-        return faces[2][1].name;
+            if (slot.GetCard() != null && wanted.Contains(slot.GetCard().name))
+            {
+                CardDeck.Instance.InsertCard(0, slot.GetCard());
+                slot.Reset();
+            }
+        }
+        for (int i = 0; i < counts.Count; i++)
+        {
+            while (i != seat && Game.players[i].hand.TotalCardsCount() < counts[i])
+            {
+                Game.players[i].AddCard(CardDeck.Instance.GetCard(CardDeck.Instance.GetDeck().First(c => !wanted.Contains(c.name)).name));
+            }
+        }
+        Game.players[seat].hand.SetCardsFromJsonList(names.ToList<object>());
+        Card card = CardDeck.Instance.GetCard(top);
+        CardDeck.Instance.InsertCard(CardDeck.Instance.GetDeck().Count, card);
+    }
+
+    /// <summary>Places the default bet in a two seat round and plays until the local seat's turn.</summary>
+    protected void StartRound(string scene = "game2")
+    {
+        Load(scene);
+        StepUntil(() => BidUI.Instance != null);
+        Engine.Step(0.1f);
+        Click("Confirm");
+        StepUntil(LocalTurn);
+    }
+
+    /// <summary>Wins the round with pairs on the local seat's pull.</summary>
+    protected void WinRound(string top = "9D", params string[] names)
+    {
+        Give(0, top, names.Length > 0 ? names : new[] { "3H", "3D", "5S", "5C", "9H" });
+        Click("pull");
+        StepUntil(() => GameSummaryUI.Instance != null);
+        Engine.Step(1.5f);
     }
 }

@@ -29,9 +29,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-    }
+    public class AudioClip : Object { }
 
     /// <summary>Play only sets isPlaying and Stop clears it.</summary>
     public class AudioSource : Behaviour
@@ -41,15 +39,8 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
     }
 
     public class Camera : Behaviour

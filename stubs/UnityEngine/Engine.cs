@@ -51,11 +51,7 @@ namespace UnityEngine
         /// <summary>Runs frames until that much frame time (not scaled by Time.timeScale) has passed; at least one.</summary>
         public static void Step(float seconds)
         {
-            int frames = (int)Math.Ceiling(seconds / FrameStep - 0.001);
-            if (frames < 1)
-            {
-                frames = 1;
-            }
+            int frames = Math.Max(1, (int)Math.Ceiling(seconds / FrameStep - 0.001));
             for (int i = 0; i < frames; i++)
             {
                 RunFrame();
@@ -203,10 +199,7 @@ namespace UnityEngine
             Purge();
         }
 
-        private static bool IsRunning(MonoBehaviour b)
-        {
-            return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
-        }
+        private static bool IsRunning(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
         // ---- Objects, components and Awake ----
 
@@ -399,11 +392,7 @@ namespace UnityEngine
 
         private static bool IsReady(Coroutine c)
         {
-            if (c.waitFor != null)
-            {
-                return c.waitFor.done;
-            }
-            return Time.frameCount > c.waitFrame && Time.now + TimeSlack >= c.waitUntil;
+            return c.waitFor != null ? c.waitFor.done : Time.frameCount > c.waitFrame && Time.now + TimeSlack >= c.waitUntil;
         }
 
         /// <summary>Runs the routine to its next yield and records what it waits for.</summary>
@@ -476,10 +465,7 @@ namespace UnityEngine
 
         // ---- Destroy ----
 
-        internal static void QueueDestroy(Object obj, float t)
-        {
-            destroys.Add(new PendingDestroy { target = obj, due = Time.now + t });
-        }
+        internal static void QueueDestroy(Object obj, float t) => destroys.Add(new PendingDestroy { target = obj, due = Time.now + t });
 
         /// <summary>
         /// OnDestroy on every woken script of the object and its children, then all are marked
@@ -766,10 +752,7 @@ namespace UnityEngine
         internal static double now;
 
         /// <summary>Game time in seconds; each frame adds 1/30 * timeScale.</summary>
-        public static float time
-        {
-            get { return (float)now; }
-        }
+        public static float time => (float)now;
 
         public static float deltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
@@ -798,9 +781,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 }

@@ -41,10 +41,7 @@ namespace UnityEngine
             return (T)Engine.Clone(original);
         }
 
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
-        }
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t)
         {
@@ -80,10 +77,7 @@ namespace UnityEngine
             return null;
         }
 
-        internal static bool IsNull(Object o)
-        {
-            return ReferenceEquals(o, null) || o.destroyed;
-        }
+        internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -96,34 +90,15 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
 
-        public static bool operator !=(Object a, Object b)
-        {
-            return !(a == b);
-        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
+        public static implicit operator bool(Object o) => !IsNull(o);
 
-        public override bool Equals(object other)
-        {
-            if (other != null && !(other is Object))
-            {
-                return false;
-            }
-            return this == (Object)other;
-        }
+        public override bool Equals(object other) => (other == null || other is Object) && this == (Object)other;
 
-        public override int GetHashCode()
-        {
-            return id;
-        }
+        public override int GetHashCode() => id;
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
+        public override string ToString() => name + " (" + GetType().FullName + ")";
     }
 
     public class GameObject : Object
@@ -135,9 +110,7 @@ namespace UnityEngine
         internal Func<GameObject> prefabBuilder;
         private readonly RectTransform rectTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
+        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -147,15 +120,8 @@ namespace UnityEngine
             Attach(rectTransform);
         }
 
-        public Transform transform
-        {
-            get { return rectTransform; }
-        }
-
-        public bool activeSelf
-        {
-            get { return active; }
-        }
+        public Transform transform => rectTransform;
+        public bool activeSelf => active;
 
         public bool activeInHierarchy
         {
@@ -246,15 +212,8 @@ namespace UnityEngine
     {
         internal GameObject owner;
 
-        public GameObject gameObject
-        {
-            get { return owner; }
-        }
-
-        public Transform transform
-        {
-            get { return owner.transform; }
-        }
+        public GameObject gameObject => owner;
+        public Transform transform => owner.transform;
 
         public override string name
         {
@@ -262,15 +221,8 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public T GetComponent<T>()
-        {
-            return owner.GetComponent<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return owner.GetComponentInChildren<T>();
-        }
+        public T GetComponent<T>() => owner.GetComponent<T>();
+        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -284,34 +236,15 @@ namespace UnityEngine
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
+        public static void print(object message) => Debug.Log(message);
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
-    {
-    }
+    public class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteInEditMode : Attribute
-    {
-    }
+    public class ExecuteInEditMode : Attribute { }
 }

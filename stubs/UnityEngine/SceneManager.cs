@@ -48,10 +48,7 @@ namespace UnityEngine.SceneManagement
             pendingLoad = buildIndex;
         }
 
-        public static Scene GetActiveScene()
-        {
-            return activeScene;
-        }
+        public static Scene GetActiveScene() => activeScene;
 
         internal static int TakePendingLoad()
         {

@@ -36,17 +36,7 @@ namespace UnityEngine
             }
         }
 
-        private static Store Data
-        {
-            get
-            {
-                if (store == null)
-                {
-                    store = Read();
-                }
-                return store;
-            }
-        }
+        private static Store Data => store ?? (store = Read());
 
         private static Store Read()
         {
@@ -140,15 +130,8 @@ namespace UnityEngine
     /// <summary>Log lines go to standard output.</summary>
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.WriteLine(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogError(object message)
-        {
-            Log(message);
-        }
+        public static void Log(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
+        public static void LogError(object message) => Log(message);
     }
 
     public static class Input
@@ -179,28 +162,11 @@ namespace UnityEngine
     /// <summary>A device with location turned off.</summary>
     public class LocationService
     {
-        public bool isEnabledByUser
-        {
-            get { return false; }
-        }
-
-        public LocationServiceStatus status
-        {
-            get { return LocationServiceStatus.Stopped; }
-        }
-
-        public LocationInfo lastData
-        {
-            get { return new LocationInfo(); }
-        }
-
-        public void Start()
-        {
-        }
-
-        public void Stop()
-        {
-        }
+        public bool isEnabledByUser => false;
+        public LocationServiceStatus status => LocationServiceStatus.Stopped;
+        public LocationInfo lastData => new LocationInfo();
+        public void Start() { }
+        public void Stop() { }
     }
 
     public static class SystemInfo
@@ -225,10 +191,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void OpenURL(string url)
-        {
-            Console.WriteLine("OpenURL: " + url);
-        }
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
     }
 
     /// <summary>
@@ -305,25 +268,13 @@ namespace UnityEngine
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
-        public WWW(string url)
-        {
-            Request(url, null);
-        }
-
-        public WWW(string url, WWWForm form)
-        {
-            Request(url, form);
-        }
+        public WWW(string url) => Request(url, null);
+        public WWW(string url, WWWForm form) => Request(url, form);
 
         public string url { get; private set; }
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-
-        public bool isDone
-        {
-            get { return true; }
-        }
 
         /// <summary>Sized from the PNG header (big-endian width and height at bytes 16 and 20); 8x8 when not a PNG.</summary>
         public Texture2D texture
@@ -338,10 +289,7 @@ namespace UnityEngine
             }
         }
 
-        private int ReadBigEndian(int offset)
-        {
-            return (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
-        }
+        private int ReadBigEndian(int offset) => (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
 
         private void Request(string address, WWWForm form)
         {

@@ -28,15 +28,8 @@ namespace UnityEngine
             set { localRotation = ReferenceEquals(parentTransform, null) ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent
         {
@@ -57,20 +50,9 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
-        }
+        public int childCount => children.Count;
+        public Transform GetChild(int index) => children[index];
+        public void SetParent(Transform p) => SetParent(p, true);
 
         /// <summary>worldPositionStays false keeps the local values; true keeps the world position and rotation.</summary>
         public void SetParent(Transform p, bool worldPositionStays)

@@ -15,15 +15,8 @@ namespace UnityEngine.Events
     {
         private List<Action> listeners = new List<Action>();
 
-        public void AddListener(Action call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
+        public void AddListener(Action call) => listeners.Add(call);
+        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
         {
@@ -45,15 +38,8 @@ namespace UnityEngine.Events
     {
         private List<Action<T0>> listeners = new List<Action<T0>>();
 
-        public void AddListener(Action<T0> call)
-        {
-            listeners.Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
+        public void AddListener(Action<T0> call) => listeners.Add(call);
+        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -87,10 +73,7 @@ namespace UnityEngine.UI
         public int fontSize { get; set; } = 14;
 
         /// <summary>A rough width: half the font size per character.</summary>
-        public float preferredWidth
-        {
-            get { return (text == null ? 0 : text.Length) * fontSize * 0.5f; }
-        }
+        public float preferredWidth => (text == null ? 0 : text.Length) * fontSize * 0.5f;
     }
 
     public class Image : Graphic
@@ -100,9 +83,7 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+        public class ButtonClickedEvent : UnityEvent { }
 
         public bool interactable { get; set; } = true;
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
@@ -111,9 +92,7 @@ namespace UnityEngine.UI
     /// <summary>The value stays within minValue..maxValue (whole when wholeNumbers); a change fires onValueChanged.</summary>
     public class Slider : Behaviour
     {
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
+        public class SliderEvent : UnityEvent<float> { }
 
         private float min;
         private float max = 1f;
@@ -154,8 +133,8 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get { return current; }
-            set { Set(value); }
+            get => current;
+            set => Set(value);
         }
 
         private void Set(float input)
@@ -176,9 +155,7 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
+        public class SubmitEvent : UnityEvent<string> { }
 
         private string current = string.Empty;
 
@@ -201,7 +178,5 @@ namespace UnityEngine.UI
         }
     }
 
-    public class HorizontalLayoutGroup : Behaviour
-    {
-    }
+    public class HorizontalLayoutGroup : Behaviour { }
 }
