@@ -54,11 +54,8 @@ namespace Facebook.Unity
         public static string LocalFirstName { get; set; } =
             string.IsNullOrEmpty(Environment.UserName) ? "Player" : Environment.UserName;
 
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Action onInit)
         {
-            IsInitialized = true;
             if (onInit != null)
             {
                 onInit();
@@ -74,7 +71,6 @@ namespace Facebook.Unity
             Dictionary<string, object> values = new Dictionary<string, object>();
             values["user_id"] = LocalUserId;
             values["access_token"] = "local-token-" + LocalUserId;
-            values["granted_permissions"] = permissions == null ? new List<string>() : new List<string>(permissions);
             if (callback != null)
             {
                 callback(new LocalResult(values, null));

@@ -83,7 +83,7 @@ public class ScreenTests : GameTest
         Type("emailCustom", "joe@example.com");
         Click("Register");
         Assert.True(ServerHandler.Instance.isLoggedIn);
-        Assert.NotNull(LeaderboardUI.Instance);
+        Assert.True(LeaderboardUI.Instance != null);
 
         Load("menu");
         Click("Leaderboard");
@@ -128,7 +128,7 @@ public class ScreenTests : GameTest
         Assert.Equal("100", TextOf("status"));
         Assert.Equal("CLAIM PRIZE", TextOf("buttonText"));
         Click("ClaimGift");
-        Assert.NotNull(InAppPurchaseUI.Instance);
+        Assert.True(InAppPurchaseUI.Instance != null);
         Click("Close");
 
         Global.Coins = 150;
@@ -211,7 +211,7 @@ public class ScreenTests : GameTest
         Assert.False(GameController.IsWildCardEnabled);
         Assert.Equal("OFF", HudUI.Instance.betAmountText.text);
         Assert.False(HudUI.Instance.IsTimerActive());
-        Assert.Null(BidUI.Instance);
+        Assert.True(BidUI.Instance == null);
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace UnityEngine
         }
 
         private static string filePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CardGame", "playerprefs.json");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "CardGame", "playerprefs.json");
         private static Store store;
 
         public static string FilePath
