@@ -12,7 +12,9 @@ public class RoundTests : GameTest
         StartRound();
         Assert.Equal(600, Global.Cash);
         Assert.Equal("$800", HudUI.Instance.betAmountText.text);
+        Vector3 panelIn = Game.player1Panel.transform.position;
         WinRound();
+        Assert.Equal(panelIn - Vector3.up * 2000, Game.player1Panel.transform.position);
 
         Assert.Equal(1400, Global.Cash);
         Assert.Equal(1, Global.Coins);
