@@ -68,6 +68,6 @@ public class CountAnimation : MonoBehaviour
 
     private void Show()
     {
-        text.text = prefix + (formatter != null ? formatter(shown) : shown.ToString()) + suffix;
+        text.text = prefix + formatter(shown) + suffix;
     }
 }

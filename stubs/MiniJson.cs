@@ -2,7 +2,6 @@
 // to Newtonsoft.Json and turns the result into the plain shapes MiniJSON gives: Dictionary<string,
 // object> for objects, List<object> for arrays, bool, long (integers) or double, string and null.
 using System.Collections.Generic;
-using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -13,17 +12,8 @@ public static class MiniJsonExtensions
     /// </summary>
     public static Dictionary<string, object> DictionaryFromJson(this string json)
     {
-        // Same parse as JToken.Parse, but date-like strings stay strings.
-        JsonTextReader reader = new JsonTextReader(new StringReader(json));
-        reader.DateParseHandling = DateParseHandling.None;
-        JToken token = JToken.ReadFrom(reader);
-        while (reader.Read())
-        {
-            if (reader.TokenType != JsonToken.Comment)
-            {
-                throw new JsonReaderException("Additional text found in JSON after the parsed value.");
-            }
-        }
+        // Date-like strings stay strings; text after the value throws.
+        JToken token = JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
         return ToPlain(token) as Dictionary<string, object>;
     }
 

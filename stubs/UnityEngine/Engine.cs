@@ -379,17 +379,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (ReferenceEquals(c.owner, owner))
-                {
-                    Drop(c);
-                }
-            }
-        }
-
         private static bool IsReady(Coroutine c)
         {
             return c.waitFor != null ? c.waitFor.done : Time.frameCount > c.waitFrame && Time.now + TimeSlack >= c.waitUntil;

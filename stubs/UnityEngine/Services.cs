@@ -114,17 +114,6 @@ namespace UnityEngine
             Data.strings[key] = value;
             Save();
         }
-
-        public static bool HasKey(string key)
-        {
-            return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            Save();
-        }
     }
 
     /// <summary>Log lines go to standard output.</summary>
