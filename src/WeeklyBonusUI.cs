@@ -155,9 +155,7 @@ public class WeeklyBonusUI : MonoBehaviour
             // destroyed.
             ServerHandler.Instance.StartCoroutine(ServerHandler.Instance.UpdateBonusStatus(ServerHandler.Instance.userID, "BonusCollected", 1));
 
-            ServerHandler.Instance.StartCoroutine(ServerHandler.Instance.UpdateProfile(new Dictionary<string, string> {
-                   { "points", "" + Global.Cash }, {"coins", "" + Global.Coins}
-                }));
+            Global.SavePrefs();
             // Set locally so reopening the screen shows CLAIMED.
             ServerHandler.Instance.bonusCollected = true;
         }

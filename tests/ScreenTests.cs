@@ -136,6 +136,9 @@ public class ScreenTests : GameTest
         Assert.Equal(50, Global.Coins);
         Assert.Equal("CLAIMED!", TextOf("status"));
         Assert.Contains("\"bonus_collected\":\"1\"", new WWW(ApiList.FetchLeaderboardUrl).text);
+        Load("menu");
+        Assert.Equal(50, Global.Coins);
+        Assert.Contains("\"coins\":50", new WWW(ApiList.GetProfileDataUrl + "?UserId=1").text);
     }
 
     [Fact]
