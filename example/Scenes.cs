@@ -86,7 +86,6 @@ public static class Scenes
             "Credits", "Shop", "Leaderboard", "Sound");
 
         Ticker ticker = Go("Ticker", canvas).AddComponent<Ticker>();
-        ticker.messages = new List<string>();
         Fill(ticker);
 
         TopAD ad = Go("TopAD", canvas).AddComponent<TopAD>();
@@ -167,7 +166,6 @@ public static class Scenes
 
             CardHand hand = player.hand;
             hand.interactable = player.isLocal;
-            hand.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 140);
             hand.hand = new List<CardVisibility>();
             for (int i = 0; i < 6; i++)
             {
@@ -262,13 +260,12 @@ public static class Scenes
     // ---- helpers ----
 
     /// <summary>
-    /// A screen's root: a 1280x720 object with a "Title" text, the script, its fields filled and
-    /// its buttons wired.
+    /// A screen's root: an object with a "Title" text, the script, its fields filled and its
+    /// buttons wired.
     /// </summary>
     private static T Screen<T>(string name, params string[] buttons) where T : MonoBehaviour, new()
     {
         GameObject root = Go(name, null);
-        root.GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
         Label("Title", root.transform, name);
         T script = root.AddComponent<T>();
         Fill(script);
@@ -332,20 +329,17 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A button whose click calls the script's OnButtonDown (when it has one) and then
-    /// OnButtonPressed with the button's object.
+    /// A button whose click calls the script's OnButtonDown and then OnButtonPressed with the
+    /// button's object.
     /// </summary>
     private static Button Wire(MonoBehaviour script, string name, Transform parent)
     {
-        Action down = (Action)Delegate.CreateDelegate(typeof(Action), script, "OnButtonDown", false, false);
+        Action down = (Action)Delegate.CreateDelegate(typeof(Action), script, "OnButtonDown");
         Action<GameObject> pressed = (Action<GameObject>)Delegate.CreateDelegate(typeof(Action<GameObject>), script, "OnButtonPressed");
         Button button = null;
         button = Btn(name, parent, () =>
         {
-            if (down != null)
-            {
-                down();
-            }
+            down();
             pressed(button.gameObject);
         });
         return button;
@@ -367,11 +361,10 @@ public static class Scenes
         return button.gameObject;
     }
 
-    /// <summary>A card slot (hidden until a card is put in): an Image and a Button, 100x140.</summary>
+    /// <summary>A card slot (hidden until a card is put in): an Image and a Button.</summary>
     private static CardVisibility Slot(string name, Transform parent, Sprite back, Action<CardVisibility> click)
     {
         GameObject go = Go(name, parent, false);
-        go.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 140);
         go.AddComponent<Image>().sprite = back;
         CardVisibility card = go.AddComponent<CardVisibility>();
         Button button = go.AddComponent<Button>();
@@ -398,7 +391,7 @@ public static class Scenes
 
     private static SoundController.SoundLink[] Links(params string[] names)
     {
-        return names.Select(n => new SoundController.SoundLink { name = n, sound = new AudioClip { name = n }, volume = 1f }).ToArray();
+        return names.Select(n => new SoundController.SoundLink { name = n, sound = new AudioClip() }).ToArray();
     }
 
     private static Sprite NamedSprite(string name)

@@ -11,9 +11,7 @@ namespace Facebook.Unity
 
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        GET
     }
 
     public interface IResult
@@ -35,7 +33,7 @@ namespace Facebook.Unity
     public class LocalResult : ILoginResult, IGraphResult
     {
         public string Error { get; set; }
-        public bool Cancelled { get; set; }
+        public bool Cancelled { get; }
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
 
@@ -49,8 +47,8 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        /// <summary>The local account's id and first name; settable, e.g. by tests.</summary>
-        public static string LocalUserId { get; set; } = "1000001";
+        /// <summary>The local account's id, and its first name (settable, e.g. by tests).</summary>
+        public static string LocalUserId { get; } = "1000001";
         public static string LocalFirstName { get; set; } =
             string.IsNullOrEmpty(Environment.UserName) ? "Player" : Environment.UserName;
 
@@ -70,7 +68,6 @@ namespace Facebook.Unity
         {
             Dictionary<string, object> values = new Dictionary<string, object>();
             values["user_id"] = LocalUserId;
-            values["access_token"] = "local-token-" + LocalUserId;
             if (callback != null)
             {
                 callback(new LocalResult(values, null));

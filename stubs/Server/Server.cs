@@ -23,7 +23,6 @@ public static class Server
         public string Name = "";
         public string DeviceId = "";
         public string FbId = "";
-        public string Email = "";
         public string Location = "";
         public string DeviceType = "";
         public int Avatar;
@@ -31,7 +30,6 @@ public static class Server
         public int Score;
         public int Coins;
         public int Points;
-        public Dictionary<string, string> Extra = new Dictionary<string, string>();
     }
 
     private static readonly object Sync = new object();
@@ -59,7 +57,6 @@ public static class Server
     {
         listener = new HttpListener();
         listener.Prefixes.Add("http://localhost:" + port + "/");
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
         HttpListener own = listener;
         loop = new Thread(() => Listen(own));
@@ -175,8 +172,6 @@ public static class Server
                     return Fail("Unknown user");
                 }
                 Dictionary<string, object> data = Entry(who, Ranked().IndexOf(who) + 1);
-                data.Remove("active_device_id");
-                data["email"] = who.Email;
                 data["coins"] = who.Coins;
                 data["points"] = who.Points;
                 return Ok("UserData", data);
@@ -235,7 +230,7 @@ public static class Server
                     p.Score = 0;
                 }
                 week++;
-                return Ok("week", week);
+                return Ok();
             default:
                 return null;
         }
@@ -262,7 +257,6 @@ public static class Server
         }
         player.Name = name;
         player.DeviceId = device;
-        player.Email = args["Email"] ?? player.Email;
         player.Location = args["Location"] ?? player.Location;
         player.DeviceType = args["DeviceType"] ?? player.DeviceType;
         if (facebook && fbId != "")
@@ -284,23 +278,7 @@ public static class Server
             string value = args[key];
             int number;
             bool isNumber = int.TryParse(value, out number);
-            if (key == "name")
-            {
-                player.Name = value;
-            }
-            else if (key == "email")
-            {
-                player.Email = value;
-            }
-            else if (key == "location")
-            {
-                player.Location = value;
-            }
-            else if (key == "device_type")
-            {
-                player.DeviceType = value;
-            }
-            else if (key == "avatar")
+            if (key == "avatar")
             {
                 player.Avatar = isNumber ? number : player.Avatar;
             }
@@ -311,10 +289,6 @@ public static class Server
             else if (key == "points")
             {
                 player.Points = isNumber ? number : player.Points;
-            }
-            else
-            {
-                player.Extra[key] = value;
             }
         }
         return Ok();

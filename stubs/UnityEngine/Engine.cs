@@ -305,7 +305,7 @@ namespace UnityEngine
 
         // ---- Calling script code ----
 
-        /// <summary>An instance method without parameters, private or public, declared on the type or a base type.</summary>
+        /// <summary>An instance method without parameters, private or public, declared on the type itself.</summary>
         private static MethodInfo FindMethod(Type type, string name)
         {
             MethodInfo found;
@@ -313,11 +313,8 @@ namespace UnityEngine
             {
                 return found;
             }
-            for (Type t = type; t != null && found == null; t = t.BaseType)
-            {
-                found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
-            }
+            found = type.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                null, Type.EmptyTypes, null);
             methodCache[(type, name)] = found;
             return found;
         }
@@ -416,11 +413,6 @@ namespace UnityEngine
                 Coroutine inner = (Coroutine)yielded;
                 c.waitFor = inner.done ? null : inner;
             }
-            else if (yielded is IEnumerator)
-            {
-                Coroutine inner = StartCoroutine(c.owner, (IEnumerator)yielded);
-                c.waitFor = inner == null || inner.done ? null : inner;
-            }
             // null, numbers, WWW and anything else wait one frame.
         }
 
@@ -466,54 +458,31 @@ namespace UnityEngine
             {
                 return;
             }
-            GameObject go = obj as GameObject;
-            if (!ReferenceEquals(go, null))
+            GameObject go = (GameObject)obj;
+            List<GameObject> tree = CollectLive(go, new List<GameObject>());
+            while (tree.Count > 0)
             {
-                List<GameObject> tree = CollectLive(go, new List<GameObject>());
-                while (tree.Count > 0)
+                foreach (GameObject g in tree)
                 {
-                    foreach (GameObject g in tree)
+                    foreach (Component c in g.components.ToArray())
                     {
-                        foreach (Component c in g.components.ToArray())
+                        if (c is MonoBehaviour && c.awoken && !c.destroyed)
                         {
-                            if (c is MonoBehaviour && c.awoken && !c.destroyed)
-                            {
-                                Call(c, "OnDestroy");
-                            }
+                            Call(c, "OnDestroy");
                         }
                     }
-                    Transform parent = go.transform.parentTransform;
-                    if (!ReferenceEquals(parent, null))
-                    {
-                        RemoveRef(parent.children, go.transform);
-                        go.transform.parentTransform = null;
-                    }
-                    foreach (GameObject g in tree)
-                    {
-                        MarkDestroyed(g);
-                    }
-                    tree = CollectLive(go, new List<GameObject>());
                 }
-                return;
-            }
-
-            Component component = obj as Component;
-            if (component is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-            }
-            else if (!ReferenceEquals(component, null))
-            {
-                if (component is MonoBehaviour && component.awoken)
+                Transform parent = go.transform.parentTransform;
+                if (!ReferenceEquals(parent, null))
                 {
-                    Call(component, "OnDestroy");
+                    RemoveRef(parent.children, go.transform);
+                    go.transform.parentTransform = null;
                 }
-                component.destroyed = true;
-                RemoveRef(component.gameObject.components, component);
-            }
-            else
-            {
-                obj.destroyed = true;
+                foreach (GameObject g in tree)
+                {
+                    MarkDestroyed(g);
+                }
+                tree = CollectLive(go, new List<GameObject>());
             }
         }
 
@@ -599,31 +568,10 @@ namespace UnityEngine
         /// </summary>
         internal static Object Clone(Object original)
         {
-            GameObject source = original as GameObject;
-            if (ReferenceEquals(source, null) && original is Component)
-            {
-                source = ((Component)original).gameObject;
-            }
-            if (ReferenceEquals(source, null))
-            {
-                throw new ArgumentException("Only a GameObject or a Component can be instantiated: " + original);
-            }
-
+            GameObject source = (GameObject)original;
             if (source.prefabBuilder != null)
             {
-                GameObject made = Build(source.prefabBuilder);
-                if (original is GameObject)
-                {
-                    return made;
-                }
-                foreach (Component c in made.components)
-                {
-                    if (original.GetType().IsInstanceOfType(c))
-                    {
-                        return c;
-                    }
-                }
-                return null;
+                return Build(source.prefabBuilder);
             }
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -701,36 +649,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Objects in the copied hierarchy map to their copies; events, arrays and lists become new ones.</summary>
+        /// <summary>Objects in the copied hierarchy map to their copies; other values are kept as they are.</summary>
         private static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             if (value is Object)
             {
                 Object mapped;
                 return map.TryGetValue((Object)value, out mapped) ? mapped : value;
-            }
-            if (value is UnityEngine.Events.UnityEventBase)
-            {
-                return ((UnityEngine.Events.UnityEventBase)value).Copy();
-            }
-            if (value is Array && ((Array)value).Rank == 1)
-            {
-                Array array = (Array)value;
-                Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++)
-                {
-                    copy.SetValue(CopyValue(array.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList copy = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in (IList)value)
-                {
-                    copy.Add(CopyValue(item, map));
-                }
-                return copy;
             }
             return value;
         }

@@ -97,8 +97,6 @@ namespace UnityEngine
         public override bool Equals(object other) => (other == null || other is Object) && this == (Object)other;
 
         public override int GetHashCode() => id;
-
-        public override string ToString() => name + " (" + GetType().FullName + ")";
     }
 
     public class GameObject : Object
@@ -109,8 +107,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         internal Func<GameObject> prefabBuilder;
         private readonly RectTransform rectTransform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -215,11 +211,7 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
 
-        public override string name
-        {
-            get { return owner.name; }
-            set { owner.name = value; }
-        }
+        public override string name => owner.name;
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
@@ -232,7 +224,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Script base. Awake, Start, Update and OnDestroy are found by name through reflection (see
-    /// Engine), private or public, declared here or on a base class.
+    /// Engine), private or public, declared on the script's own class.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {

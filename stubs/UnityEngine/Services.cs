@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static string FilePath
         {
-            get { return filePath; }
             set
             {
                 filePath = value;
@@ -107,13 +106,6 @@ namespace UnityEngine
             string value;
             return Data.strings.TryGetValue(key, out value) ? value : defaultValue;
         }
-
-        public static void SetString(string key, string value)
-        {
-            Forget(key);
-            Data.strings[key] = value;
-            Save();
-        }
     }
 
     /// <summary>Log lines go to standard output.</summary>
@@ -135,7 +127,6 @@ namespace UnityEngine
     {
         Stopped,
         Initializing,
-        Running,
         Failed
     }
 
@@ -260,7 +251,6 @@ namespace UnityEngine
         public WWW(string url) => Request(url, null);
         public WWW(string url, WWWForm form) => Request(url, form);
 
-        public string url { get; private set; }
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
@@ -282,7 +272,6 @@ namespace UnityEngine
 
         private void Request(string address, WWWForm form)
         {
-            url = address;
             try
             {
                 HttpResponseMessage response = form == null

@@ -31,11 +31,7 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => parentTransform;
 
         public Transform root
         {
@@ -52,13 +48,10 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public void SetParent(Transform p) => SetParent(p, true);
 
-        /// <summary>worldPositionStays false keeps the local values; true keeps the world position and rotation.</summary>
+        /// <summary>Keeps the local values (every caller passes worldPositionStays false).</summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            Vector3 worldPosition = position;
-            Quaternion worldRotation = rotation;
             if (!ReferenceEquals(parentTransform, null))
             {
                 Engine.RemoveRef(parentTransform.children, this);
@@ -68,36 +61,20 @@ namespace UnityEngine
             {
                 parentTransform.children.Add(this);
             }
-            if (worldPositionStays)
-            {
-                position = worldPosition;
-                rotation = worldRotation;
-            }
             Engine.AwakeTree(gameObject);
         }
 
-        /// <summary>A direct child by name, active or not; "a/b" walks down a path.</summary>
+        /// <summary>A direct child by name, active or not.</summary>
         public Transform Find(string name)
         {
-            Transform current = this;
-            foreach (string part in name.Split('/'))
+            foreach (Transform child in children)
             {
-                Transform next = null;
-                foreach (Transform child in current.children)
+                if (!child.destroyed && child.gameObject.name == name)
                 {
-                    if (!child.destroyed && child.gameObject.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
+                    return child;
                 }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
             }
-            return current;
+            return null;
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)

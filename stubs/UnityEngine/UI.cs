@@ -4,19 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    /// <summary>Base of the events; Instantiate gives a copied component a new event with the same listeners.</summary>
-    public abstract class UnityEventBase
-    {
-        internal abstract UnityEventBase Copy();
-    }
-
     /// <summary>Listeners are plain System.Action delegates (Unity's UnityAction has the same shape).</summary>
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         private List<Action> listeners = new List<Action>();
 
         public void AddListener(Action call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
         {
@@ -25,21 +18,13 @@ namespace UnityEngine.Events
                 call();
             }
         }
-
-        internal override UnityEventBase Copy()
-        {
-            UnityEvent copy = (UnityEvent)MemberwiseClone();
-            copy.listeners = new List<Action>(listeners);
-            return copy;
-        }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         private List<Action<T0>> listeners = new List<Action<T0>>();
 
         public void AddListener(Action<T0> call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {
@@ -47,13 +32,6 @@ namespace UnityEngine.Events
             {
                 call(arg0);
             }
-        }
-
-        internal override UnityEventBase Copy()
-        {
-            UnityEvent<T0> copy = (UnityEvent<T0>)MemberwiseClone();
-            copy.listeners = new List<Action<T0>>(listeners);
-            return copy;
         }
     }
 }
@@ -70,7 +48,7 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;
-        public int fontSize { get; set; } = 14;
+        public int fontSize { get; } = 14;
 
         /// <summary>A rough width: half the font size per character.</summary>
         public float preferredWidth => (text == null ? 0 : text.Length) * fontSize * 0.5f;
@@ -86,7 +64,7 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         public bool interactable { get; set; } = true;
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
     /// <summary>The value stays within minValue..maxValue (whole when wholeNumbers); a change fires onValueChanged.</summary>
@@ -99,7 +77,7 @@ namespace UnityEngine.UI
         private bool whole;
         private float current;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         public float minValue
         {
@@ -123,7 +101,6 @@ namespace UnityEngine.UI
 
         public bool wholeNumbers
         {
-            get { return whole; }
             set
             {
                 whole = value;
@@ -161,7 +138,7 @@ namespace UnityEngine.UI
 
         public Graphic placeholder { get; set; }
         public Text textComponent { get; set; }
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
 
         /// <summary>Setting the text also shows it on textComponent.</summary>
         public string text
