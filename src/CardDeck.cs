@@ -33,11 +33,11 @@ public class CardDeck : MonoBehaviour
 
     public void Sort(List<Card> deck)
     {
-        for (int i = 0; i < deck.Count; i++)
+        for (int i = deck.Count - 1; i > 0; i--)
         {
-            // Each slot swaps with any index in the whole deck, not just the remaining ones, so
-            // every card gets visited once.
-            int r = PseudoRandom.Range(0, deck.Count);
+            // From the top down, each slot swaps with one of the slots not yet filled (0 to i), so
+            // every order is equally likely.
+            int r = PseudoRandom.Range(0, i + 1);
             Card temp = deck[i];
             deck[i] = deck[r];
             deck[r] = temp;

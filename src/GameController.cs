@@ -436,12 +436,14 @@ public class GameController : MonoBehaviour
             players[playerIndex].ShowCards();
         }
 
-        // After picking, the waste card becomes the live card again, or the live slot is cleared
-        // if there is none.
+        // After picking, the waste card becomes the live card again, taken out of the deck and the
+        // waste slot, or the live slot is cleared if there is none.
         if (waste.GetCard() != null)
         {
             live.SetCard(waste.GetCard());
             live.ShowCard();
+            CardDeck.Instance.GetDeck().Remove(waste.GetCard());
+            waste.Reset();
         }
         else
         {

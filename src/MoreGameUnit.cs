@@ -19,5 +19,6 @@ public class MoreGameUnit
         {
             logo = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one / 2f);
         }
+        www.Dispose();
     }
 }

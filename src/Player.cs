@@ -294,6 +294,12 @@ public class Player : MonoBehaviour
             }
         }
 
+        // A last card that no pair closed on is unpaired too.
+        if (prev != null)
+        {
+            isWinner = false;
+        }
+
         if (GameController.IsWildCardEnabled && !isWinner)
         {
             if (wildCount >= 3 || (wildCount + wildPairsCount) >= 3)

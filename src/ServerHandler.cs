@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ServerHandler : MonoBehaviour
@@ -105,10 +106,10 @@ public class ServerHandler : MonoBehaviour
         {
             string text2 = www.text.Substring(www.text.IndexOf("{"));
             Debug.Log("ProfileData: " + text2);
-            profile = new ProfileInfo();
             Dictionary<string, object> dict = MiniJsonExtensions.DictionaryFromJson(text2);
             if (!(bool)dict["Error"])
             {
+                profile = new ProfileInfo();
                 Dictionary<string, object> info = (Dictionary<string, object>)dict["UserData"];
                 profile.name = info["name"].ToString();
                 profile.avatar = (string.IsNullOrEmpty(info["avatar"].ToString()) ? 0 : int.Parse(info["avatar"].ToString()));
@@ -154,7 +155,7 @@ public class ServerHandler : MonoBehaviour
 					{
 						name = info["name"].ToString(),
 						avatar = (string.IsNullOrEmpty(info["avatar"].ToString()) ? 0 : int.Parse(info["avatar"].ToString())),
-						wins = (string.IsNullOrEmpty(info["win_count"].ToString()) ? 0 : int.Parse(info["win_count"].ToString())),
+						wins = (info["win_count"] == null || string.IsNullOrEmpty(info["win_count"].ToString()) ? 0 : int.Parse(info["win_count"].ToString())),
 						device = (info.ContainsKey("device_type") ? info["device_type"].ToString() : "Android"),
 						rank = ((info.ContainsKey("rank") && !string.IsNullOrEmpty(info["rank"].ToString())) ? int.Parse(info["rank"].ToString()) : (i + 1)),
                         location = (info.ContainsKey("location") ? info["location"].ToString() : string.Empty),
@@ -181,7 +182,7 @@ public class ServerHandler : MonoBehaviour
                     {
                         name = info["name"].ToString(),
                         avatar = (string.IsNullOrEmpty(info["avatar"].ToString()) ? 0 : int.Parse(info["avatar"].ToString())),
-                        wins = (string.IsNullOrEmpty(info["win_count"].ToString()) ? 0 : int.Parse(info["win_count"].ToString())),
+                        wins = (info["win_count"] == null || string.IsNullOrEmpty(info["win_count"].ToString()) ? 0 : int.Parse(info["win_count"].ToString())),
                         device = (info.ContainsKey("device_type") ? info["device_type"].ToString() : "Android"),
                         rank = ((info.ContainsKey("rank") && !string.IsNullOrEmpty(info["rank"].ToString())) ? int.Parse(info["rank"].ToString()) : 0),
                         location = (info.ContainsKey("location") ? info["location"].ToString() : string.Empty),
@@ -215,12 +216,14 @@ public class ServerHandler : MonoBehaviour
         if (maxWait < 1)
         {
             print("Timed out");
+            Input.location.Stop();
             yield break;
         }
 
         if (Input.location.status == LocationServiceStatus.Failed)
         {
             print("Unable to determine device location");
+            Input.location.Stop();
             yield break;
         }
         else
@@ -235,7 +238,7 @@ public class ServerHandler : MonoBehaviour
 
     IEnumerator GetLocationAddress()
     {
-        WWW www = new WWW("http://maps.googleapis.com/maps/api/geocode/json?latlng=" + lat + "," + lng + "&sensor=true");
+        WWW www = new WWW("http://maps.googleapis.com/maps/api/geocode/json?latlng=" + lat.ToString(CultureInfo.InvariantCulture) + "," + lng.ToString(CultureInfo.InvariantCulture) + "&sensor=true");
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
@@ -298,7 +301,7 @@ public class ServerHandler : MonoBehaviour
                 profile.id = deviceID;
                 if (!string.IsNullOrEmpty(country))
                 {
-                    StartCoroutine(UpdateProfile(new Dictionary<string, string>() { { "country", country }, { "city", city }, { "loc", lat + "," + lng } }));
+                    StartCoroutine(UpdateProfile(new Dictionary<string, string>() { { "country", country }, { "city", city }, { "loc", lat.ToString(CultureInfo.InvariantCulture) + "," + lng.ToString(CultureInfo.InvariantCulture) } }));
                 }
                 if (callback != null)
                 {
@@ -352,7 +355,7 @@ public class ServerHandler : MonoBehaviour
                 profile.id = deviceID;
                 if (!string.IsNullOrEmpty(country))
                 {
-                    StartCoroutine(UpdateProfile(new Dictionary<string, string>() { { "country", country }, { "city", city }, { "loc", lat + "," + lng } }));
+                    StartCoroutine(UpdateProfile(new Dictionary<string, string>() { { "country", country }, { "city", city }, { "loc", lat.ToString(CultureInfo.InvariantCulture) + "," + lng.ToString(CultureInfo.InvariantCulture) } }));
                 }
                 if (callback != null)
                 {

@@ -109,8 +109,8 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Gives a seat the named cards as a saved hand is restored (taking them back from wherever they
-    /// are first) and puts the top card on top of the deck.
+    /// Gives a seat the named cards as a saved hand is restored (taking them, and the seat's own
+    /// cards, back from wherever they are first) and puts the top card on top of the deck.
     /// </summary>
     protected static void Give(int seat, string top, params string[] names)
     {
@@ -118,7 +118,7 @@ public abstract class GameTest : IDisposable
         var counts = Game.players.Select(p => p.hand.TotalCardsCount()).ToList();
         foreach (var slot in Game.players.SelectMany(p => p.hand.hand).Concat(new[] { Game.live, Game.waste }))
         {
-            if (slot.GetCard() != null && wanted.Contains(slot.GetCard().name))
+            if (slot.GetCard() != null && (wanted.Contains(slot.GetCard().name) || Game.players[seat].hand.hand.Contains(slot)))
             {
                 CardDeck.Instance.InsertCard(0, slot.GetCard());
                 slot.Reset();
@@ -144,6 +144,16 @@ public abstract class GameTest : IDisposable
         Engine.Step(0.1f);
         Click("Confirm");
         StepUntil(LocalTurn);
+    }
+
+    /// <summary>The local seat pulls, then discards the named card with two taps.</summary>
+    protected void PullAndDiscard(string name)
+    {
+        Click("pull");
+        StepUntil(() => Game.play.activeSelf);
+        var slot = Game.players[0].hand.GetCardObjectFromName(name);
+        slot.GetComponent<Button>().onClick.Invoke();
+        slot.GetComponent<Button>().onClick.Invoke();
     }
 
     /// <summary>Wins the round with pairs on the local seat's pull.</summary>

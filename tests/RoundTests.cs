@@ -33,17 +33,29 @@ public class RoundTests : GameTest
     {
         StartRound();
         Give(1, "9D", "3H", "3D", "5S", "5C", "9H");
-        Click("pull");
-        StepUntil(() => Game.play.activeSelf);
-        var slot = Game.players[0].hand.GetCardObjectFromName("9D");
-        slot.GetComponent<Button>().onClick.Invoke();
-        slot.GetComponent<Button>().onClick.Invoke();
+        PullAndDiscard("9D");
         StepUntil(() => GameSummaryUI.Instance != null);
 
         Assert.Equal("$0", GameSummaryUI.Instance.wonText.text);
         Assert.Equal(600, Global.Cash);
         Assert.Equal(0, PlayerPrefs.GetInt("GamesWon"));
         Assert.Equal(6, Game.players[1].hand.TotalCardsCount());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PickedLiveCardLeavesTheWasteCardOnlyAsTheLiveCard()
+    {
+        StartRound();
+        Give(1, "8S", "3H", "3D", "5S", "5C", "9H");
+        Give(0, "KD", "4H", "4D", "6S", "6C", "7H");
+        PullAndDiscard("KD");
+        StepUntil(() => LocalTurn() && Game.waste.GetCard() != null);
+        Click("pick");
+
+        Assert.Equal("KD", Game.live.GetCard().name);
+        Assert.Null(Game.waste.GetCard());
+        Assert.DoesNotContain(Game.live.GetCard(), CardDeck.Instance.GetDeck());
         Assert.Empty(Engine.Errors);
     }
 

@@ -51,11 +51,7 @@ public class RuleTests : GameTest
         Give(1, "KC", "4H", "4D", "6S", "6C", "KH");
         Give(2, "QC", "3H", "3D", "5S", "5C", "9H");
         Give(0, "JD", "9D", "7H", "7D", "8S", "8C");
-        Click("pull");
-        StepUntil(() => Game.play.activeSelf);
-        var slot = Game.players[0].hand.GetCardObjectFromName("9D");
-        slot.GetComponent<Button>().onClick.Invoke();
-        slot.GetComponent<Button>().onClick.Invoke();
+        PullAndDiscard("9D");
         StepUntil(() => Game.players[2].chatBubble.activeSelf, 2);
         StepUntil(() => GameSummaryUI.Instance != null);
 
@@ -83,6 +79,19 @@ public class RuleTests : GameTest
         Assert.Equal(12, queen.face);
         Assert.Equal(Suit.Heart, queen.suit);
         Assert.Null(deck.GetCard("QH"));
+
+        // Every card is as likely as any other to be dealt first: from clock-like seeds, each lands
+        // on top about 1000 times in 52000 shuffles.
+        var order = new List<Card>(deck.deck);
+        var onTop = new Dictionary<Card, int>();
+        for (int i = 0; i < 52000; i++)
+        {
+            PseudoRandom.Seed = Random.Range(0, int.MaxValue);
+            var shuffled = new List<Card>(order);
+            deck.Sort(shuffled);
+            onTop[shuffled[51]] = onTop.GetValueOrDefault(shuffled[51]) + 1;
+        }
+        Assert.All(order, card => Assert.InRange(onTop.GetValueOrDefault(card), 850, 1150));
     }
 
     [Fact]

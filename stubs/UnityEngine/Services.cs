@@ -242,9 +242,10 @@ namespace UnityEngine
 
     /// <summary>
     /// The request is made at once, synchronously, in the constructor: GET, or a form POST.
-    /// error is null on success, else the exception's message or the HTTP status.
+    /// error is null on success, else the exception's message or the HTTP status. The answer is read
+    /// whole there, so Dispose has nothing left to release.
     /// </summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
@@ -266,6 +267,10 @@ namespace UnityEngine
                 }
                 return new Texture2D(ReadBigEndian(16), ReadBigEndian(20));
             }
+        }
+
+        public void Dispose()
+        {
         }
 
         private int ReadBigEndian(int offset) => (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
