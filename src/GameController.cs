@@ -109,27 +109,27 @@ public class GameController : MonoBehaviour
                     {
                         // About 5% of rewards give 2500, 30% give 500 and 65% give 100.
                         var rand = Random.value;
-                        int stage = 0;
+                        int reward = 0;
                         if (rand > 0.95f)
                         {
-                            stage = 2500;
+                            reward = 2500;
                         }
                         else if (rand > 0.65f)
                         {
-                            stage = 500;
+                            reward = 500;
                         }
                         else
                         {
-                            stage = 100;
+                            reward = 100;
                         }
 
                         if (isReward)
                         {
-                            Global.Cash += stage;
+                            Global.Cash += reward;
                             Global.SavePrefs();
                             PopupUI.ShowUI(PopupType.PopupError)
-                                .SetData(string.Empty, "You have received $" + stage.CommaFormatted())
-                                .DestroyAfter(3).SetOnDestroyAction(() => MiniGame(stage > 100 ? -1 : (count + 1)));
+                                .SetData(string.Empty, "You have received $" + reward.CommaFormatted())
+                                .DestroyAfter(3).SetOnDestroyAction(() => MiniGame(reward > 100 ? -1 : (count + 1)));
                         }
                         else
                         {
@@ -347,18 +347,18 @@ public class GameController : MonoBehaviour
             return -1;
         }
 
-        int count = (playerIndex + 1) % players.Count;
-        while (count != playerIndex)
+        int seat = (playerIndex + 1) % players.Count;
+        while (seat != playerIndex)
         {
-            bool isMatch = players[count].CanUseCard(live.GetCard());
+            bool isMatch = players[seat].CanUseCard(live.GetCard());
             if (isMatch)
             {
-                return (count == (playerIndex + 1) % players.Count)
+                return (seat == (playerIndex + 1) % players.Count)
                     ? -1
-                    : count;
+                    : seat;
             }
 
-            count = (count + 1) % players.Count;
+            seat = (seat + 1) % players.Count;
         }
 
         return -1;

@@ -28,8 +28,8 @@ public class Global : MonoBehaviour
         MineTo.Purchaser.instance.onPurchaseComplete = (int index) =>
         {
             // Purchase index maps to a cash reward; an index above 5 would be out of range.
-            var rewardCoins = new[] { 1500, 7500, 10000, 30000, 60000, 100000 };
-            Cash += rewardCoins[index];
+            var rewardCash = new[] { 1500, 7500, 10000, 30000, 60000, 100000 };
+            Cash += rewardCash[index];
             SavePrefs();
         };
         FB.Init(FB.ActivateApp);

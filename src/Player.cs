@@ -253,7 +253,7 @@ public class Player : MonoBehaviour
         // 2. highlight previous card and unlock it for reset property
         bool isWinner = true;
         int wildCount = 0;
-        int wildPairsCount = 0;
+        int nonWildPairsCount = 0;
 
         // highlight request is to check with opon reaching timeout, self choose card + available card to cover game over situation
         // this doe not check if it should be available or not, if reach timeout after choosing card, then both cards available and one not chosen will be taken in account to check winner
@@ -279,7 +279,7 @@ public class Player : MonoBehaviour
             {
                 if (prev.GetCard().face != 2)
                 {
-                    wildPairsCount++;
+                    nonWildPairsCount++;
                 }
                     
                 cards[i].IsForceShow = prev.IsForceShow = true;
@@ -302,7 +302,7 @@ public class Player : MonoBehaviour
 
         if (GameController.IsWildCardEnabled && !isWinner)
         {
-            if (wildCount >= 3 || (wildCount + wildPairsCount) >= 3)
+            if (wildCount >= 3 || (wildCount + nonWildPairsCount) >= 3)
             {
                 isWinner = true;
             }

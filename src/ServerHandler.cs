@@ -104,9 +104,9 @@ public class ServerHandler : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            string text2 = www.text.Substring(www.text.IndexOf("{"));
-            Debug.Log("ProfileData: " + text2);
-            Dictionary<string, object> dict = MiniJsonExtensions.DictionaryFromJson(text2);
+            string json = www.text.Substring(www.text.IndexOf("{"));
+            Debug.Log("ProfileData: " + json);
+            Dictionary<string, object> dict = MiniJsonExtensions.DictionaryFromJson(json);
             if (!(bool)dict["Error"])
             {
                 profile = new ProfileInfo();
