@@ -233,9 +233,7 @@ public class CardHand : MonoBehaviour
 
     public int AvailableCardCount()
     {
-        int count = 0;
-
-        return count;
+        return 0;
     }
 
     public bool HasAnyInteractableCard()
@@ -245,9 +243,7 @@ public class CardHand : MonoBehaviour
 
     public List<CardVisibility> GetPlayableCards()
     {
-        List<CardVisibility> list = new List<CardVisibility>();
-
-        return list;
+        return new List<CardVisibility>();
     }
 
     public Card PopCard(CardVisibility card)

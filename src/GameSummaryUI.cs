@@ -110,7 +110,7 @@ public class GameSummaryUI : MonoBehaviour
         Global.Cash += 50;
         // Saved at once so the reward survives leaving the screen.
         Global.SavePrefs();
-        bonusText.GetComponent<CountAnimation>().SetFinal(bonus);
-        bankText.GetComponent<CountAnimation>().SetFinal(Global.Cash);
+        bonusText.SetFinal(bonus);
+        bankText.SetFinal(Global.Cash);
     }
 }

@@ -140,7 +140,7 @@ public class Player : MonoBehaviour
                             Debug.Log("Swiped:" + card.GetCard().face);
                             if (currentCard != card && currentCard != null)
                             {
-                                currentCard.transform.localScale = Vector3.one * 1;
+                                currentCard.transform.localScale = Vector3.one;
                                 currentCard = card;
                             }
                             currentCard = card;
@@ -202,7 +202,7 @@ public class Player : MonoBehaviour
         }
         else if (currentCard != card)
         {
-            currentCard.transform.localScale = Vector3.one * 1;
+            currentCard.transform.localScale = Vector3.one;
             currentCard = card;
             currentCard.transform.localScale = Vector3.one * 1.2f;
             hand.ZoomSpecificCard(1, currentCard);
@@ -213,7 +213,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            currentCard.transform.localScale = Vector3.one * 1;
+            currentCard.transform.localScale = Vector3.one;
             currentCard = null;
             hand.ZoomSpecificCard(1, currentCard);
             GameController.Instance.OnCardSelect(card);

@@ -72,7 +72,7 @@ public class RegistrationUI : MonoBehaviour
         {
             string path = "UI/Registration";
             GameObject prefab = Resources.Load(path) as GameObject;
-            GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
             GameObject panel = GameObject.Find("CanvasUIRoot");
             go.transform.SetParent(panel.transform, false);
             Instance = go.GetComponent<RegistrationUI>();

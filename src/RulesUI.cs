@@ -28,7 +28,7 @@ public class RulesUI : MonoBehaviour
         {
             string path = "UI/Rules";
             GameObject prefab = Resources.Load(path) as GameObject;
-            GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
             GameObject panel = GameObject.Find("CanvasUIRoot");
             go.transform.SetParent(panel.transform, false);
             Instance = go.GetComponent<RulesUI>();

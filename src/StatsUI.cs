@@ -39,7 +39,7 @@ public class StatsUI : MonoBehaviour
         {
             string path = "UI/Stats";
             GameObject prefab = Resources.Load(path) as GameObject;
-            GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
             GameObject panel = GameObject.Find("CanvasUIRoot");
             go.transform.SetParent(panel.transform, false);
             Instance = go.GetComponent<StatsUI>();
@@ -59,7 +59,7 @@ public class StatsUI : MonoBehaviour
         // as 37.5% (spacing depends on culture).
         if (gplayed > 0)
         {
-            winPercentageText.text = ((float)gwon / (float)gplayed).ToString("P1");
+            winPercentageText.text = ((float)gwon / gplayed).ToString("P1");
         }
         else
         {

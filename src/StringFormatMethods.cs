@@ -48,8 +48,7 @@ public static class StringFormatMethods
 
     public static string GetFormattedStringOfGivenSeconds(int seconds)
     {
-        string formatttedString = ((seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00"));
-        return formatttedString;
+        return (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00");
     }
 
 }

@@ -90,7 +90,7 @@ public class WeeklyBonusUI : MonoBehaviour
         {
             string path = "UI/WeeklyBonus";
             GameObject prefab = Resources.Load(path) as GameObject;
-            GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject go = UnityEngine.Object.Instantiate(prefab);
             GameObject panel = GameObject.Find("CanvasUIRoot");
             go.transform.SetParent(panel.transform, false);
             Instance = go.GetComponent<WeeklyBonusUI>();
