@@ -465,7 +465,7 @@ public class GameController : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        // 2. check for winner, else ask for card discard
+        // check for winner, else ask for card discard
         CheckForWinnerAndAskForDiscard();
     }
 
@@ -505,7 +505,7 @@ public class GameController : MonoBehaviour
 
     private IEnumerator GameOver(bool isWin)
     {
-        // 5. if winner then show winning section or show losing section
+        // if winner then show winning section or show losing section
         if (isWin)
         {
             Global.IncreaseGamesWon();
@@ -581,8 +581,7 @@ public class GameController : MonoBehaviour
             });
     }
 
-    public void TimeOut(
-                    )
+    public void TimeOut()
     {
         SoundController.PlaySound("TimeOut");
         PopupUI.ShowUI(PopupType.PopupTimeout).SetOnDestroyAction(() =>
